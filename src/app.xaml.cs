@@ -108,7 +108,7 @@ namespace Intel.WiDi.WindowManager
             // Shutdown does not end the caller, so ApplicationStartup still creates the view model
             // on an unsupported platform.
             if (Internal.DependencyChecker.IsPlatformSupported) return;
-            MessageBox.Show(Properties.Resources.AppPlatformCheckIntelWiDiWidgetOnlySupports);
+            MessageBox.Show(WindowManager.Properties.Resources.AppPlatformCheckIntelWiDiWidgetOnlySupports);
             Current.Shutdown(UnsupportedOperatingSystemErrorCode);
         }
 

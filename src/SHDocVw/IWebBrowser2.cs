@@ -5,7 +5,7 @@ namespace SHDocVw
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
 
-    [ComImport, TypeIdentifier, Guid("D30C1661-CDAF-11D0-8A3E-00C04FC9E26E"), DefaultMember("Name")]
+    [ComImport, TypeIdentifier, Guid("D30C1661-CDAF-11D0-8A3E-00C04FC9E26E"), DefaultMember("Name"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IWebBrowser2 : IWebBrowserApp, IWebBrowser
     {
         /// <summary>

@@ -1,4 +1,3 @@
-using Intel.WiDi.WindowManager.Processor;
 using NorvaZa;
 using System.Linq;
 

@@ -1064,9 +1064,9 @@ namespace Intel.WiDi.WindowManager.ViewModel
 
             foreach (var wi in WindowItems)
             {
-                // Location is decided by OtherScreenIndex 1 alone, replacing whatever the send and
-                // return paths set.
-                wi.WindowLocation = (wi.WindowInformation.OtherScreenIndex == 1) ? WindowListItemLocation.WiDiScreen : WindowListItemLocation.ComputerScreen;
+                // Location is decided by OtherScreenIndex alone (0: the window is on the WiDi
+                // screen), replacing whatever the send and return paths set.
+                wi.WindowLocation = (wi.WindowInformation.OtherScreenIndex == 0) ? WindowListItemLocation.WiDiScreen : WindowListItemLocation.ComputerScreen;
             }
 
             // we update the media pad title

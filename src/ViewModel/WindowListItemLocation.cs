@@ -1,5 +1,3 @@
-using Intel.WiDi.WindowManager.Processor;
-
 namespace Intel.WiDi.WindowManager.ViewModel
 {
     enum WindowListItemLocation 

@@ -7,7 +7,7 @@ namespace WMPLib
     /// <summary>
     /// Only the members used are declared; each DispId must match the player's dispatch table.
     /// </summary>
-    [ComImport, Guid("74C09E02-F828-11D2-A74B-00A0C905F36E"), TypeIdentifier]
+    [ComImport, Guid("74C09E02-F828-11D2-A74B-00A0C905F36E"), TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IWMPControls
     {
         [DispId(0x33)]
@@ -25,7 +25,7 @@ namespace WMPLib
         double currentPosition { get; [param: In] set; }
     }
 
-    [ComImport, TypeIdentifier, Guid("94D55E95-3FAC-11D3-B155-00C04F79FAA6")]
+    [ComImport, TypeIdentifier, Guid("94D55E95-3FAC-11D3-B155-00C04F79FAA6"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IWMPMedia
     {
         [DispId(0x2fc)]
@@ -37,7 +37,7 @@ namespace WMPLib
         double duration { get; }
     }
 
-    [ComImport, TypeIdentifier, Guid("6C497D62-8919-413C-82DB-E935FB3EC584")]
+    [ComImport, TypeIdentifier, Guid("6C497D62-8919-413C-82DB-E935FB3EC584"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IWMPPlayer4 : IWMPCore3, IWMPCore2, IWMPCore
     {
         [DispId(10)]
@@ -50,7 +50,7 @@ namespace WMPLib
         IWMPMedia currentMedia { [return: MarshalAs(UnmanagedType.Interface)] get; [param: In, MarshalAs(UnmanagedType.Interface)] set; }
     }
 
-    [ComImport, Guid("9104D1AB-80C9-4FED-ABF0-2E6417A6DF14"), TypeIdentifier]
+    [ComImport, Guid("9104D1AB-80C9-4FED-ABF0-2E6417A6DF14"), TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IWMPSettings
     {
         /// <summary>

@@ -1,0 +1,7 @@
+namespace Dorlatro.Misc
+{
+    internal enum Win32ErrorCode : uint
+    {
+        AccessDenied = 5
+    }
+}

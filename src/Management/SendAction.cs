@@ -1,0 +1,8 @@
+namespace Intel.WiDi.WindowManager.Management
+{
+    internal enum SendAction
+    {
+        MaximizeAndRememberState,
+        RestorePreviousState
+    }
+}
