@@ -139,6 +139,9 @@ namespace Intel.WiDi.WindowManager
             this._trayIcon.Icon = new System.Drawing.Icon(iconStream);
             this._trayIcon.BalloonTipTitle = Properties.Resources.MainWindow_MainWindow_Intel_WiDi_Widget;
             this._trayIcon.Text = Properties.Resources.MainWindow_MainWindow_Intel_WiDi_Widget;
+            this._trayIcon.ContextMenuStrip = new ContextMenuStrip();
+            this._trayIcon.ContextMenuStrip.Items.Add(Properties.Resources.SystemTrayIconScan, null, OnAdapterScan);
+            this._trayIcon.ContextMenuStrip.Items.Add(Properties.Resources.MainWindowSystemTrayContextualExit, null, SystemTaskbarContextualMenuExit);
             this._trayIcon.DoubleClick += 
                         (param0, param1) =>
                             {
@@ -514,6 +517,21 @@ namespace Intel.WiDi.WindowManager
                 }
 
             }
+        }
+
+        private void MenuButton_Click(object sender, RoutedEventArgs e)
+        {
+            App.ViewModel.ShowHideMenu();
+        }
+
+        private void StartStopButton_Click(object sender, RoutedEventArgs e)
+        {
+            App.ViewModel.SendTopMostWindowToWiDiScreen();
+        }
+
+        private void BottomThumb_DragDelta(object sender, System.Windows.Controls.Primitives.DragDeltaEventArgs e)
+        {
+            App.ViewModel.ChangeWidgetHeightCommand.Execute(e);
         }
 
         private void WidgetClosed(object sender, EventArgs e)

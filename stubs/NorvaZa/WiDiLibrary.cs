@@ -29,13 +29,14 @@ namespace NorvaZa
         }
 
         /// <summary>
-        /// Accepts the window and notifies it that the library is initialized.
+        /// Accepts the window and notifies it that the library is initialized; the library then
+        /// looks for its default adapter, a scan that completes with none found.
         /// </summary>
         public bool Initialize(uint windowHandle)
         {
             _window = new IntPtr(windowHandle);
             IsInitialized = true;
-            return Notify(WiDiNotification.Initialized);
+            return Notify(WiDiNotification.Initialized) && Notify(WiDiNotification.ScanComplete);
         }
 
         /// <summary>

@@ -44,19 +44,21 @@ namespace Intel.WiDi.WindowManager.Management.WinApi
         public bool CanMinimize { get; private set; }
 
         /// <summary>
-        /// The screen whose centre is nearest the window's centre, as Win7.IsMovableWin decides it;
-        /// a minimized window is on screen 0.
+        /// The screen the window is on now, read from the window itself rather than this snapshot:
+        /// the one whose centre is nearest the window's centre, as Win7.IsMovableWin decides it; a
+        /// minimized window is on screen 0.
         /// </summary>
         public int ScreenIndex
         {
             get
             {
-                if (WindowState == WinState.Minimized)
+                if (NativeMethods.IsIconic(Window))
                 {
                     return 0;
                 }
 
-                var winCenter = new Point(WindowRectangle.Left + WindowRectangle.Width / 2, WindowRectangle.Top + WindowRectangle.Height / 2);
+                var rectangle = Win7.GetWinRect(Window, false);
+                var winCenter = new Point(rectangle.Left + rectangle.Width / 2, rectangle.Top + rectangle.Height / 2);
                 var minDist = int.MaxValue;
                 var screenIndex = 0;
                 var screens = Screen.AllScreens;
