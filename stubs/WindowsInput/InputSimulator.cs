@@ -1,6 +1,6 @@
 // Stand-in for the keyboard-input library (WindowsInput) that the widget uses; no registry serves it. Only the members the widget calls.
 using System;
-using System.Runtime.InteropServices;
+using Stubs;
 
 namespace WindowsInput
 {
@@ -69,71 +69,7 @@ namespace WindowsInput
                 },
             };
 
-            NativeMethods.SendInput(1, new[] { input }, Marshal.SizeOf(typeof(NativeMethods.INPUT)));
-        }
-
-        /// <summary>
-        /// The user32 declarations, with the documented INPUT layout (28 bytes on 32-bit,
-        /// 40 bytes on 64-bit).
-        /// </summary>
-        private static class NativeMethods
-        {
-            public const uint INPUT_KEYBOARD = 1;
-            public const uint KEYEVENTF_EXTENDEDKEY = 0x0001;
-            public const uint KEYEVENTF_KEYUP = 0x0002;
-
-            [StructLayout(LayoutKind.Sequential)]
-            public struct INPUT
-            {
-                public uint type;
-                public InputUnion u;
-            }
-
-            [StructLayout(LayoutKind.Explicit)]
-            public struct InputUnion
-            {
-                [FieldOffset(0)]
-                public MOUSEINPUT mi;
-
-                [FieldOffset(0)]
-                public KEYBDINPUT ki;
-
-                [FieldOffset(0)]
-                public HARDWAREINPUT hi;
-            }
-
-            [StructLayout(LayoutKind.Sequential)]
-            public struct MOUSEINPUT
-            {
-                public int dx;
-                public int dy;
-                public uint mouseData;
-                public uint dwFlags;
-                public uint time;
-                public IntPtr dwExtraInfo;
-            }
-
-            [StructLayout(LayoutKind.Sequential)]
-            public struct KEYBDINPUT
-            {
-                public ushort wVk;
-                public ushort wScan;
-                public uint dwFlags;
-                public uint time;
-                public IntPtr dwExtraInfo;
-            }
-
-            [StructLayout(LayoutKind.Sequential)]
-            public struct HARDWAREINPUT
-            {
-                public uint uMsg;
-                public ushort wParamL;
-                public ushort wParamH;
-            }
-
-            // UINT SendInput(UINT cInputs, LPINPUT pInputs, int cbSize);
-            [DllImport("user32.dll", SetLastError = true)]
-            public static extern uint SendInput(uint nInputs, [In] INPUT[] pInputs, int cbSize);
+            NativeMethods.Send(input);
         }
     }
 }
