@@ -100,6 +100,19 @@ namespace Intel.WiDi.WindowManager.Tests
             Assert.False(handled);
         }
 
+        [Fact]
+        public void WithoutTheLibraryTheVersionIsNegativeAndNothingIsAccepted()
+        {
+            _connection.Dispose();
+
+            Assert.True(_connection.GetWiDiVersion() < 0.0M);
+            Assert.False(_connection.IsWiDiSupported);
+            Assert.False(_connection.IsWiDi21);
+            Assert.False(_connection.IsWiDiLessThanSupportedVersion);
+            Assert.False(_connection.Initialize());
+            Assert.False(_connection.StartScanForAdapters());
+        }
+
         private bool Notify(WiDiNotification notification)
         {
             return Notify(_connection, notification, IntPtr.Zero);
