@@ -30,16 +30,15 @@ namespace Intel.WiDi.WindowManager.ViewModel
         /// <summary>
         /// Stores the value and notifies, unless it equals the stored one.
         /// </summary>
-        protected bool SetProperty<T>(ref T field, T value, string propertyName)
+        protected void SetProperty<T>(ref T field, T value, string propertyName)
         {
             if (Equals(field, value))
             {
-                return false;
+                return;
             }
 
             field = value;
             NotifyPropertyChanged(propertyName);
-            return true;
         }
 
         /// <summary>
