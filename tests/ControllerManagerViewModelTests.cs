@@ -43,5 +43,18 @@ namespace Intel.WiDi.WindowManager.Tests
 
             Assert.Equal(Controllers.Touch, _controllerManager.UserSelectedController);
         }
+
+        [Fact]
+        public void TouchOnlyModeAfterThePlayerPadShowsTheTouchPadAndOffersNoOtherPad()
+        {
+            _controllerManager.NewControllerManagerViewModel(ControllerMode.TouchAndPlayer);
+            _controllerManager.UserSelectedController = Controllers.Player;
+
+            _controllerManager.NewControllerManagerViewModel(ControllerMode.TouchOnly);
+
+            Assert.True(_controllerManager.IsTouchPadController);
+            Assert.IsType<TouchPadControllerViewModel>(_controllerManager.ActiveControler);
+            Assert.Empty(_controllerManager.AvailableControllers);
+        }
     }
 }

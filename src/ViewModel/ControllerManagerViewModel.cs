@@ -192,6 +192,7 @@ namespace Intel.WiDi.WindowManager.ViewModel
             {
                 case ControllerMode.TouchOnly:
                     UserSelectedController = Controllers.Touch;
+                    AvailableControllers = new ObservableCollection<Controllers>();
                     IsControllersSelectionVisible = true;
                     break;
 
@@ -261,14 +262,15 @@ namespace Intel.WiDi.WindowManager.ViewModel
         #endregion //Controller size
 
         /// <summary>
-        /// Touch changes nothing here, so ActiveControler and IsTouchPadController keep their
-        /// earlier values.
+        /// Touch shows the touch pad; Browser and Player show their controller at a fixed size.
         /// </summary>
         private void SetActiveController()
         {
             switch (UserSelectedController)
             {
                 case Controllers.Touch:
+                    ActiveControler = _touchPadController;
+                    IsTouchPadController = true;
                     break;
 
                 case Controllers.Browser:

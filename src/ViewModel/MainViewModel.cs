@@ -922,18 +922,22 @@ namespace Intel.WiDi.WindowManager.ViewModel
             }
 
             // With one screen, WiDi supported and no connection, the action is deferred until
-            // Connected fires. It then runs only if two or more displays exist.
+            // the next Connected, which it then stops handling. It runs only if two or more
+            // displays exist.
             if (WiDiWindowManager.IsOneScreen && Manager.WiDiConnection.IsWiDiSupported &&
                         !Manager.WiDiConnection.IsConnected())
             {
                 Manager.WiDiConnection.ConnectToDefault();
-                Manager.WiDiConnection.Connected += (param0, param1) =>
+                EventHandler connected = null;
+                connected = (param0, param1) =>
                     {
+                        Manager.WiDiConnection.Connected -= connected;
                         if (WiDiWindowManager.IsTwoDisplays || WiDiWindowManager.IsMoreThanTwoDisplays)
                         {
                             sendSelection();                            
                         }
                     };
+                Manager.WiDiConnection.Connected += connected;
             }
             else
             {

@@ -87,13 +87,14 @@ namespace Intel.WiDi.WindowManager.ViewModel
         /// </summary>
         public void UpdateWindowInformation(WinInfo windowInformation)
         {
+            var windowStateChanged = WindowInformation.WindowState != windowInformation.WindowState;
             if (WindowInformation.TitlebarCaption != windowInformation.TitlebarCaption)
             {
                 WindowInformation = windowInformation;
                 NotifyPropertyChanged("WindowTitle");
             }
 
-            if (WindowInformation.WindowState != windowInformation.WindowState)
+            if (windowStateChanged)
             {
                 WindowInformation = windowInformation;
                 NotifyPropertyChanged("WindowState");
@@ -138,7 +139,10 @@ namespace Intel.WiDi.WindowManager.ViewModel
                 if (WindowInformation != null && WindowInformation.ProgramIcon != null)
                 {
                     var icon = System.Drawing.Icon.FromHandle(WindowInformation.ProgramIcon.Handle);
-                    programIcon = LoadBitmap(icon.ToBitmap());
+                    using (var bitmap = icon.ToBitmap())
+                    {
+                        programIcon = LoadBitmap(bitmap);
+                    }
                 }
              
                 return programIcon;
@@ -146,8 +150,8 @@ namespace Intel.WiDi.WindowManager.ViewModel
         }
 
         /// <summary>
-        /// Converts a GDI+ bitmap to a WPF BitmapSource through the HBITMAP of a clone. A null
-        /// source throws.
+        /// Converts a GDI+ bitmap to a WPF BitmapSource through the HBITMAP of a clone, then frees
+        /// the clone and its HBITMAP. A null source throws.
         /// </summary>
         private static BitmapSource LoadBitmap(Bitmap source)
         {
@@ -162,7 +166,16 @@ namespace Intel.WiDi.WindowManager.ViewModel
             }
             else
             {
-                return Imaging.CreateBitmapSourceFromHBitmap(ip.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                var hBitmap = ip.GetHbitmap();
+                try
+                {
+                    return Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                }
+                finally
+                {
+                    NativeMethods.DeleteObject(hBitmap);
+                    ip.Dispose();
+                }
             }
         }
 
