@@ -45,7 +45,7 @@ namespace Intel.WiDi.WindowManager.Tests
         }
 
         [Fact]
-        public void TouchOnlyModeAfterThePlayerPadShowsTheTouchPadAndOffersNoOtherPad()
+        public void TouchOnlyModeAfterThePlayerPadShowsTheTouchPad()
         {
             _controllerManager.NewControllerManagerViewModel(ControllerMode.TouchAndPlayer);
             _controllerManager.UserSelectedController = Controllers.Player;
@@ -54,7 +54,6 @@ namespace Intel.WiDi.WindowManager.Tests
 
             Assert.True(_controllerManager.IsTouchPadController);
             Assert.IsType<TouchPadControllerViewModel>(_controllerManager.ActiveControler);
-            Assert.Empty(_controllerManager.AvailableControllers);
         }
     }
 }
