@@ -143,7 +143,7 @@ namespace Intel.WiDi.WindowManager
             this._trayIcon.ContextMenuStrip.Items.Add(Properties.Resources.SystemTrayIconScan, null, OnAdapterScan);
             this._trayIcon.ContextMenuStrip.Items.Add(Properties.Resources.MainWindowSystemTrayContextualExit, null, SystemTaskbarContextualMenuExit);
             this._trayIcon.DoubleClick += 
-                        (param0, param1) =>
+                        (sender, args) =>
                             {
                                 // Double-click toggles only between Minimized and Normal; a
                                 // maximized window is left unchanged.

@@ -228,14 +228,14 @@ namespace Intel.WiDi.WindowManager.ViewModel
                 // Null, empty or whitespace-only text is ignored.
                 if (this.urlText != null && this.urlText.Trim() != String.Empty)
                 {
-                    foreach (InternetExplorer all in BrowserControllerViewModel.shellWindows)
+                    foreach (InternetExplorer browser in BrowserControllerViewModel.shellWindows)
                     {
                         // A COMException from one shell window is swallowed so the loop goes on to
                         // the next. Only the window whose HWND matches is navigated, then the loop
                         // stops.
                         try
                         {
-                            if (all.HWND == this._windowHandle)
+                            if (browser.HWND == this._windowHandle)
                             {
                                 // The text is trimmed and percent-escaped, so "a b" becomes
                                 // "a%20b".
@@ -244,7 +244,7 @@ namespace Intel.WiDi.WindowManager.ViewModel
                                 // Missing.Value is passed for the optional COM arguments that are
                                 // not used.
                                 object missing = System.Reflection.Missing.Value;
-                                all.Navigate(url, ref flags, ref missing, ref missing, ref missing);
+                                browser.Navigate(url, ref flags, ref missing, ref missing, ref missing);
                                 break;
                             }
                         }

@@ -929,7 +929,7 @@ namespace Intel.WiDi.WindowManager.ViewModel
             {
                 Manager.WiDiConnection.ConnectToDefault();
                 EventHandler connected = null;
-                connected = (param0, param1) =>
+                connected = (sender, args) =>
                     {
                         Manager.WiDiConnection.Connected -= connected;
                         if (WiDiWindowManager.IsTwoDisplays || WiDiWindowManager.IsMoreThanTwoDisplays)

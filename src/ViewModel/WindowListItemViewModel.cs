@@ -159,14 +159,14 @@ namespace Intel.WiDi.WindowManager.ViewModel
             {
                 throw new ArgumentNullException("source");
             }
-            var ip = (source.Clone() as Bitmap);
-            if (ip == null)
+            var clone = source.Clone() as Bitmap;
+            if (clone == null)
             {
                 return null;
             }
             else
             {
-                var hBitmap = ip.GetHbitmap();
+                var hBitmap = clone.GetHbitmap();
                 try
                 {
                     return Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
@@ -174,7 +174,7 @@ namespace Intel.WiDi.WindowManager.ViewModel
                 finally
                 {
                     NativeMethods.DeleteObject(hBitmap);
-                    ip.Dispose();
+                    clone.Dispose();
                 }
             }
         }
