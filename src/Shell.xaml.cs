@@ -329,8 +329,7 @@ namespace Intel.WiDi.WindowManager
             // communication manager is created here and not in the constructor.
             var currentWindow = new WindowInteropHelper(this);
 
-            var intPtr = currentWindow.Handle;
-            var nativeHandle = (uint)intPtr.ToInt64();
+            var nativeHandle = (uint)currentWindow.Handle.ToInt64();
             this.CommunicationManager = new WiDiCommunicationManager(nativeHandle);
             var source = (PresentationSource.FromVisual(this)) as HwndSource;
             if (source != null)
@@ -424,7 +423,7 @@ namespace Intel.WiDi.WindowManager
             {
                 foreach (WindowListItemViewModel listViewItem in this.lstWindowItems.Items)
                 {
-                    if (App.ViewModel.WiDiWindowsSentList.ContainsKey((listViewItem.WindowInformation.Window).ToInt32()))
+                    if (App.ViewModel.WiDiWindowsSentList.ContainsKey(listViewItem.WindowInformation.Window.ToInt32()))
                     {
                         listViewItem.IsSelected = true;
                         this.lstWindowItems.SelectedIndex = this.lstWindowItems.Items.IndexOf(listViewItem);

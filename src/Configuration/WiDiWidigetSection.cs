@@ -44,8 +44,7 @@ namespace Intel.WiDi.WindowManager.Configuration
             {
                 // The as-cast yields null when the section is absent or declared with another
                 // type, so callers must check for null.
-                var configuration = ConfigurationManager.GetSection(DefaultConfigurationName) as WiDiWidigetSection;
-                return configuration;
+                return ConfigurationManager.GetSection(DefaultConfigurationName) as WiDiWidigetSection;
             }
         }
         

@@ -151,8 +151,7 @@ namespace Intel.WiDi.WindowManager.Management
                     messageSpecific = int.Parse(messageComponent, NumberStyles.HexNumber);
                 }
             }
-            var keyStroke = new KeyStroke(keyDirection, keyValue, messageSpecific);
-            return keyStroke;
+            return new KeyStroke(keyDirection, keyValue, messageSpecific);
         }
 
         public override string ToString()

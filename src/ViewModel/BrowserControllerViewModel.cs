@@ -189,7 +189,6 @@ namespace Intel.WiDi.WindowManager.ViewModel
         {
             this.InitCommands();
 
-            string className = itemViewModel.WindowInformation.ClassName;
             string windowTitle = itemViewModel.WindowInformation.TitlebarCaption;
 
 

@@ -196,13 +196,12 @@ namespace Intel.WiDi.WindowManager.ViewModel
             var curWiDiList = WiDiWindowsList;
             var toRemove = new List<int>();
             var lst = currWindowList as IList<WinInfo> ?? currWindowList.ToList();
-            var lst2 = currWindowList as IList<WinInfo> ?? lst.ToList();
 
             // Handles are gathered in toRemove and removed after the loop, because changing a
             // Dictionary while enumerating it throws.
             foreach(var wdw in curWiDiList)
             {
-                var resultWindows = lst2.Where(w => (w.Window.ToInt64() == wdw.Key)).ToArray();
+                var resultWindows = lst.Where(w => (w.Window.ToInt64() == wdw.Key)).ToArray();
 
                 // if the window is not here anymore, remove it from the wdw list
                 if (resultWindows.Length == 0)
@@ -259,11 +258,9 @@ namespace Intel.WiDi.WindowManager.ViewModel
             get
             {
                 // Bottom-added windows have negative ranks and come first.
-                var result = WiDiWindowsList.OrderBy(obj => obj.Value)
-                                            .Select(obj => obj.Key)
-                                            .ToArray();
-
-                return result;
+                return WiDiWindowsList.OrderBy(obj => obj.Value)
+                                      .Select(obj => obj.Key)
+                                      .ToArray();
             }
         }
 
@@ -273,11 +270,9 @@ namespace Intel.WiDi.WindowManager.ViewModel
             // convert to an array of pointers with this new order
             get
             {
-                var result = NonWiDiWindowsList.OrderBy(obj => obj.Value)
-                                            .Select(obj => obj.Key)
-                                            .ToArray();
-
-                return result;
+                return NonWiDiWindowsList.OrderBy(obj => obj.Value)
+                                         .Select(obj => obj.Key)
+                                         .ToArray();
             }
         }
 
@@ -1061,7 +1056,7 @@ namespace Intel.WiDi.WindowManager.ViewModel
                 {
                     // Single throws if WindowItems holds two items for one handle. Items are only
                     // added for handles not already present.
-                    var item = WindowItems.Where(wi => wi.WindowInformation.Window == winInfo.Window).Select(wi => wi).Single();
+                    var item = WindowItems.Where(wi => wi.WindowInformation.Window == winInfo.Window).Single();
                     item.UpdateWindowInformation(winInfo);
                 }
             }

@@ -28,10 +28,9 @@ namespace Intel.WiDi.WindowManager.ViewModel
             {
                 if(_rmHost.Child==null)
                 {
-                    var rwmp = new RemotedWindowsMediaPlayer();
-                    _rmHost.Child = rwmp;
+                    _rmHost.Child = new RemotedWindowsMediaPlayer();
                 }
-                return ( _rmHost);
+                return _rmHost;
             }
         }
 
@@ -457,8 +456,7 @@ namespace Intel.WiDi.WindowManager.ViewModel
         {
             if (_wmp != null)
             {
-                var currentPosition = _wmp.controls.currentPosition;
-                _wmp.controls.currentPosition = currentPosition - 5;
+                _wmp.controls.currentPosition = _wmp.controls.currentPosition - 5;
             }
         }
 
