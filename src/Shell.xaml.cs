@@ -166,9 +166,9 @@ namespace Intel.WiDi.WindowManager
             if (WiDiWindowManager.NumberOfDisplays > 1)
             {
                 this.TopologyList.IsEnabled = true;
-                if (App.ViewModel.WidgetHeight < 331.2)
+                if (App.ViewModel.WidgetHeight < MainViewModel.WIDGET_INIT_HEIGHT)
                 {
-                    App.ViewModel.WidgetHeight = 331.2;
+                    App.ViewModel.WidgetHeight = MainViewModel.WIDGET_INIT_HEIGHT;
                     App.ViewModel.IsExpanded = true;
                 }
             }
@@ -176,7 +176,7 @@ namespace Intel.WiDi.WindowManager
             {   App.ViewModel.IsExpanded = false;
                 App.ViewModel.IsControllerExpanded = false;
                 TopologyList.IsEnabled = false;
-                App.ViewModel.WidgetHeight = 103d;
+                App.ViewModel.WidgetHeight = MainViewModel.WIDGET_MIN_HEIGHT;
                 TopologyList.SelectedIndex = -1;
                 if (App.ViewModel.IsControllerExpanded)
                 {
@@ -187,7 +187,7 @@ namespace Intel.WiDi.WindowManager
             // Both flags are true only when the height reached the 331.2 expanded size.
             App.ViewModel.IsBottomBorderVisible = 
                 App.ViewModel.IsShrinkExpandButtonVisible = 
-                    App.ViewModel.WidgetHeight >= 331.2;
+                    App.ViewModel.WidgetHeight >= MainViewModel.WIDGET_INIT_HEIGHT;
         }
 
         private void CommunicationManager_Disconnected(object sender, EventArgs e)

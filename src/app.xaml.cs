@@ -74,12 +74,12 @@ namespace Intel.WiDi.WindowManager
                 // Look for another running instance of the application
                 var currentProcess = Process.GetCurrentProcess();
                 var processesByName = Process.GetProcessesByName(currentProcess.ProcessName);
-                // Only processes with a main window are shown. ShowWindow with 1 restores and
-                // shows the window.
+                // Only processes with a main window are shown. ShowWindow with SW_SHOWNORMAL
+                // restores and shows the window.
                 foreach (var process in processesByName.Where(p => p.MainWindowHandle != IntPtr.Zero))
                 {
                     // Attempt to bring the process main window to the top
-                    NativeMethods.ShowWindow(process.MainWindowHandle, 1);
+                    NativeMethods.ShowWindow(process.MainWindowHandle, NativeMethods.SW_SHOWNORMAL);
                     Current.Shutdown(MultipleInstanceRunningError);
                 }
             }

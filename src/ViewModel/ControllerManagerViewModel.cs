@@ -281,14 +281,14 @@ namespace Intel.WiDi.WindowManager.ViewModel
                         // This runs after ActiveControler, so this fixed size replaces the clamped
                         // one from SetCurrentMinSize. The height ratio applies again only on the
                         // next drag.
-                        ControllerSize = new System.Windows.Size(325,150);
+                        ControllerSize = BrowserMinSize;
                     break;
 
                 case Controllers.Player:
 
                     ActiveControler = _playerController;
                     IsTouchPadController = false;
-                    ControllerSize = new System.Windows.Size(325, 210);
+                    ControllerSize = PlayerMinSize;
                     break;
 
                 // A null selection only writes a console line and leaves all state unchanged.
