@@ -18,7 +18,7 @@ namespace Intel.WiDi.WindowManager
     /// </summary>
     public partial class App
     {
-        private const string ApplicationIdenifier = "{861766CF-7641-46F6-80B6-4CC935FB2F24}";
+        private const string ApplicationIdentifier = "{861766CF-7641-46F6-80B6-4CC935FB2F24}";
 
         /// <summary>
         /// Exit codes passed to Shutdown to report why the application stopped.
@@ -31,7 +31,7 @@ namespace Intel.WiDi.WindowManager
         /// Created as initially owned. Only the first process to create the named mutex gets
         /// ownership; later processes open it without owning it.
         /// </summary>
-        private static readonly Mutex SingleInstanceMutex = new Mutex(true, ApplicationIdenifier);
+        private static readonly Mutex SingleInstanceMutex = new Mutex(true, ApplicationIdentifier);
         private static MainViewModel _viewModel;
 
         internal static MainViewModel ViewModel

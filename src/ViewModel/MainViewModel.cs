@@ -665,10 +665,10 @@ namespace Intel.WiDi.WindowManager.ViewModel
             // Windows are returned while the extended layout is still set. Only then is the
             // starting layout reapplied.
             ReturnAppsOnShutdown();
-            ResotorOriginalTopology();
+            RestoreOriginalTopology();
         }
         
-        private void ResotorOriginalTopology()
+        private void RestoreOriginalTopology()
         {
             // Get back to the display topology when widget started.
             DisplayHelper.SetCurrentTopology(_originalDisplayTopology);
