@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Windows.Forms;
 
 namespace Intel.WiDi.WindowManager.Management.WinApi
 {
@@ -44,39 +43,12 @@ namespace Intel.WiDi.WindowManager.Management.WinApi
         public bool CanMinimize { get; private set; }
 
         /// <summary>
-        /// The screen the window is on now, read from the window itself rather than this snapshot:
-        /// the one whose centre is nearest the window's centre, as Win7.IsMovableWin decides it; a
-        /// minimized window is on screen 0.
+        /// The screen the window is on now, read from the window itself rather than this snapshot,
+        /// as Win7.GetWinScreenIndex decides it.
         /// </summary>
         public int ScreenIndex
         {
-            get
-            {
-                if (NativeMethods.IsIconic(Window))
-                {
-                    return 0;
-                }
-
-                var rectangle = Win7.GetWinRect(Window, false);
-                var winCenter = new Point(rectangle.Left + rectangle.Width / 2, rectangle.Top + rectangle.Height / 2);
-                var minDist = int.MaxValue;
-                var screenIndex = 0;
-                var screens = Screen.AllScreens;
-                for (var i = 0; i < screens.Length; i++)
-                {
-                    var bounds = screens[i].Bounds;
-                    var dx = bounds.Left + bounds.Width / 2 - winCenter.X;
-                    var dy = bounds.Top + bounds.Height / 2 - winCenter.Y;
-                    var dist = (int)Math.Sqrt(Math.Pow(dx, 2) + Math.Pow(dy, 2));
-                    if (dist < minDist)
-                    {
-                        minDist = dist;
-                        screenIndex = i;
-                    }
-                }
-
-                return screenIndex;
-            }
+            get { return Win7.GetWinScreenIndex(Window); }
         }
 
         /// <summary>
